@@ -1,8 +1,5 @@
-using IXRAREX.AppShellTabbedPathTemplate;
-using IXRAREX.KeyChain;
 using IXRAREX.Models;
 using IXRAREX.Properties;
-using IXRAREX.Services;
 using IXRAREX.Views;
 using Syncfusion.Licensing;
 using Xamarin.Forms;

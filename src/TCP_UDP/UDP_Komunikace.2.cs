@@ -17,7 +17,7 @@ namespace TCP_UDP
     /// Static UDP link to the device: one shared client, receive task and send flag for the whole
     /// app.
     /// </summary>
-    class UDP_Komunikace
+    partial class UDP_Komunikace
     {
         // for connection
         public static List<string> mylistKnownNets;

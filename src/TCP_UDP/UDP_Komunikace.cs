@@ -16,7 +16,7 @@ namespace TCP_UDP
     //Třída s metodami pro komunikaci UDP
     //
 
-    public static class UDP_Komunikace
+    public static partial class UDP_Komunikace
     {
         static bool _IsConnected = false;
         static bool _ClientStarted = false;
@@ -38,7 +38,6 @@ namespace TCP_UDP
         static List<TCP_Commands> _UDP_Commands;
 
         public static bool backCommIsRunning;
-        public static string backCommStatus;
 
         public static string Chyba_Text;
         public static int Chyba_Cislo;
@@ -170,11 +169,6 @@ namespace TCP_UDP
         //--------------------
         
 
-        public static bool IsConnected()
-        {
-            return _IsConnected;
-        }
-        //--------------------
 
         public static bool NewResponse()
         {

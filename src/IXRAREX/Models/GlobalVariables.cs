@@ -14,6 +14,23 @@ namespace IXRAREX.Models
         /// Set true by the main page constructor.
         /// </summary>
         public static bool appNeedWaitFor = false;
+        // text verze aplikace (z FOHB_Resources)
+        public static string appName = "";
+
+        // stranka, ktera otevrela ulozeni/obnoveni konfigurace
+        public static confPage appConfPage = confPage.NONE;
+
+        public enum confPage
+        {
+            NONE = 0,
+            FILTER = 1,
+            HEATING = 2
+        }
+
+        // vyber barvy (App_ColorPicker)
+        public static System.Drawing.Color appColorPicker = System.Drawing.Color.White;
+        public static bool colorOkPressed = false;
+        public static bool colorPickerIsActive = false;
 
         // comm
         public static connStatus appConnStatus = connStatus.NONE;

@@ -99,10 +99,10 @@ namespace IXRAREX.ViewModels
       {
         chartShowTemp1 = value;
         CommonFunc.SetConfig("conf_Temp1", value ? "1" : "0");
-        NotifyPropertyChanged(nameof(ChartShowOutTemp));
+        OnPropertyChanged(nameof(ChartShowOutTemp));
         // Every series toggle also raises a change for the legend position, so the chart re-reads
         // it after the legend content changes.
-        NotifyPropertyChanged(nameof(ChartLegendHorizontalPosition));
+        OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
       }        
     }
     /// <summary>
@@ -115,8 +115,8 @@ namespace IXRAREX.ViewModels
       {
         chartShowTemp2 = value;
         CommonFunc.SetConfig("conf_Temp2", value ? "1" : "0");
-        NotifyPropertyChanged(nameof(ChartShowPoolWaterTemp));
-        NotifyPropertyChanged(nameof(ChartLegendHorizontalPosition));
+        OnPropertyChanged(nameof(ChartShowPoolWaterTemp));
+        OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
       }
     }
     /// <summary>
@@ -129,8 +129,8 @@ namespace IXRAREX.ViewModels
       {
         chartShowTemp3 = value;
         CommonFunc.SetConfig("conf_Temp3", value ? "1" : "0");
-        NotifyPropertyChanged(nameof(ChartShowPoolAirTemp));
-        NotifyPropertyChanged(nameof(ChartLegendHorizontalPosition));
+        OnPropertyChanged(nameof(ChartShowPoolAirTemp));
+        OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
       }
     }
     /// <summary>
@@ -143,8 +143,8 @@ namespace IXRAREX.ViewModels
       {
         chartShowTemp4 = value;
         CommonFunc.SetConfig("conf_Temp4", value ? "1" : "0");
-        NotifyPropertyChanged(nameof(ChartShowHeaterInTemp));
-        NotifyPropertyChanged(nameof(ChartLegendHorizontalPosition));
+        OnPropertyChanged(nameof(ChartShowHeaterInTemp));
+        OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
       }
     }
     /// <summary>
@@ -157,8 +157,8 @@ namespace IXRAREX.ViewModels
       {
         chartShowTemp5 = value;
         CommonFunc.SetConfig("conf_Temp5", value ? "1" : "0");
-        NotifyPropertyChanged(nameof(ChartShowHeaterOutTemp));
-        NotifyPropertyChanged(nameof(ChartLegendHorizontalPosition));
+        OnPropertyChanged(nameof(ChartShowHeaterOutTemp));
+        OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
       }
     }
     /// <summary>
@@ -171,8 +171,8 @@ namespace IXRAREX.ViewModels
       {
         chartShowTemp6 = value;
         CommonFunc.SetConfig("conf_Temp6", value ? "1" : "0");
-        NotifyPropertyChanged(nameof(ChartShowChipTemp));
-        NotifyPropertyChanged(nameof(ChartLegendHorizontalPosition));
+        OnPropertyChanged(nameof(ChartShowChipTemp));
+        OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
       }
     }
     /// <summary>
@@ -188,8 +188,8 @@ namespace IXRAREX.ViewModels
       set
       {
         text_FromSQL = value;
-        NotifyPropertyChanged(nameof(Text_FromSQL));
-        NotifyPropertyChanged(nameof(ChartLegendHorizontalPosition));
+        OnPropertyChanged(nameof(Text_FromSQL));
+        OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
       }
     }
 
@@ -202,7 +202,7 @@ namespace IXRAREX.ViewModels
       // the separate date and time fields, so the time part of ChartDateFrom/ChartDateTo itself is
       // not used.
       Text_SQLDotaz = string.Format("SELECT * FROM `fohb_history` WHERE `datetime`>='{0}-{1}-{2} {3}:{4}:{5}' AND `datetime`<='{6}-{7}-{8} {9}:{10}:{11}'", dateFrom.Year, dateFrom.Month, dateFrom.Day, timeFrom.Hours, timeFrom.Minutes, timeFrom.Seconds, dateTo.Year, dateTo.Month, dateTo.Day, timeTo.Hours, timeTo.Minutes, timeTo.Seconds );
-      NotifyPropertyChanged(nameof(UpdateSQLString));
+      OnPropertyChanged(nameof(UpdateSQLString));
     }
 
     /// <summary>
@@ -219,7 +219,7 @@ namespace IXRAREX.ViewModels
       set
       {
         text_SQLDotaz = value;
-        NotifyPropertyChanged(nameof(Text_SQLDotaz));        
+        OnPropertyChanged(nameof(Text_SQLDotaz));        
       }
     }
 
@@ -237,7 +237,7 @@ namespace IXRAREX.ViewModels
       get { return dateFrom; }
       set {
         dateFrom = value;
-        NotifyPropertyChanged(nameof(ChartDateFrom));
+        OnPropertyChanged(nameof(ChartDateFrom));
         UpdateSQLString();
       }
     }
@@ -249,7 +249,7 @@ namespace IXRAREX.ViewModels
       get { return dateTo; }
       set {
         dateTo = value;
-        NotifyPropertyChanged(nameof(ChartDateTo));
+        OnPropertyChanged(nameof(ChartDateTo));
         UpdateSQLString();
       }
     }
@@ -261,7 +261,7 @@ namespace IXRAREX.ViewModels
       get { return timeFrom; }
       set {
         timeFrom = value;
-        NotifyPropertyChanged(nameof(ChartTimeFrom));
+        OnPropertyChanged(nameof(ChartTimeFrom));
         UpdateSQLString();
       }
     }
@@ -273,7 +273,7 @@ namespace IXRAREX.ViewModels
       get { return timeTo; }
       set {
         timeTo = value;
-        NotifyPropertyChanged(nameof(ChartTimeTo));
+        OnPropertyChanged(nameof(ChartTimeTo));
         UpdateSQLString();
       }
     }
@@ -364,7 +364,7 @@ namespace IXRAREX.ViewModels
       };
 
       // The change notice is raised only when at least one RECORD line was read.
-      if (numlines > 0) NotifyPropertyChanged(nameof(ExecuteSQLCommand));
+      if (numlines > 0) OnPropertyChanged(nameof(ExecuteSQLCommand));
 
     }
 

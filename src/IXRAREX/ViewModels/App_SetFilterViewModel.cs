@@ -570,7 +570,7 @@ namespace IXRAREX.ViewModels
             get { return buttPrepActionsIsVisible; }
             set {
                 SetProperty(ref buttPrepActionsIsVisible, value);
-                NotifyPropertyChanged("ButtPrepActionsIsVisible");
+                OnPropertyChanged("ButtPrepActionsIsVisible");
             }
             }
 

@@ -1,4 +1,3 @@
-using IXRAREX.CommandsPageModels;
 using IXRAREX.Models;
 using Syncfusion.SfChart.XForms;
 using System;
