@@ -79,8 +79,11 @@ namespace TCP_UDP
             {
                 // Allows the receive port to be shared with other sockets on the device.
                 client.ExclusiveAddressUse = false;
-                client.AllowNatTraversal(true);
+                // NAT traversal (IP protection level) is a Windows socket option; elsewhere it throws
+                if (System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows)) client.AllowNatTraversal(true);
                 client.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, 1000); // 1 s timeout
+                // replies come back to the receive port
+                client.Client.Bind(LocalIpEndPoint);
 
                 // comm seting
                 commOn = true;
@@ -375,6 +378,12 @@ namespace TCP_UDP
 
                 try
                 {
+                    // a fresh receive for this reply; the last one may already be completed
+                    if (receivetask.IsCompleted)
+                    {
+                        receivetask = UdpReceiveReply();
+                    }
+
                     // Not awaited; the wait below covers the reply, not the send.
                     _ = client.SendAsync(dataToSend, dataToSend.Length, RemoteIpEndPoint);
 

@@ -226,6 +226,8 @@ namespace PhoneHost
         {
             string propertiesFile = Environment.GetEnvironmentVariable("IXRAREX_SETTINGS")
                 ?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".ixrarex", "settings.json");
+            // the app's Debug.WriteLine log, when asked for
+            if (Environment.GetEnvironmentVariable("IXRAREX_DEBUG") != null) System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.ConsoleTraceListener());
             var ui = new TextUi(Host.Start(propertiesFile));
             Console.WriteLine(ui.Execute("flyout"));
             System.Threading.Thread.Sleep(1000);
