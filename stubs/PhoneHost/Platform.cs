@@ -188,7 +188,9 @@ namespace PhoneHost
                 App.MainPage.IsPlatformEnabled = true;
                 var content = Shell.CurrentItem?.CurrentItem?.CurrentItem;
                 if (content != null) ((IShellContentController)content).GetOrCreateContent();
-                foreach (var page in TextUi.Walk(App.MainPage).OfType<Page>().Concat(Shell.Navigation.ModalStack))
+                var pages = Shell.Items.SelectMany(i => i.Items).SelectMany(s => s.Items.Select(c => ((IShellContentController)c).Page).Concat(s.Stack))
+                    .Concat(Shell.Navigation.ModalStack).Where(p => p != null);
+                foreach (var page in pages)
                 {
                     page.IsPlatformEnabled = true;
                     if (page is TabbedPage tabs) foreach (var child in tabs.Children) child.IsPlatformEnabled = true;

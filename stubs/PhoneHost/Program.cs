@@ -19,13 +19,6 @@ namespace PhoneHost
 
         public TextUi(Host host) { this.host = host; }
 
-        public static IEnumerable<Element> Walk(Element element)
-        {
-            yield return element;
-            foreach (Element child in ((IElementController)element).LogicalChildren)
-                foreach (Element item in Walk(child)) yield return item;
-        }
-
         static string Hex(Color color) => color.IsDefault ? "default" : color.ToHex();
 
         #region show

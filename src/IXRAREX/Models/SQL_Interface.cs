@@ -18,16 +18,28 @@ namespace IXRAREX.Models
     {
         static readonly HttpClient httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
-        static bool isRunning = false;
-        static string lastResponse = "";
+        /// <summary>
+        /// One query's answer. Each flow of awaits (a page's read, a timer tick) keeps its own, so
+        /// answers of queries running at the same time are not mixed up.
+        /// </summary>
+        class Answer
+        {
+            public bool IsRunning = true;
+            public string Text = "";
+        }
+
+        static readonly AsyncLocal<Answer> flowAnswer = new AsyncLocal<Answer>();
+        static Answer lastAnswer = new Answer { IsRunning = false };
+
+        static Answer CurrentAnswer => flowAnswer.Value ?? lastAnswer;
 
         /// <summary>
-        /// Marks a query as running, so WaitForRespopnse waits for its answer.
+        /// Marks a query as running in the caller's flow, so WaitForRespopnse waits for its answer.
         /// </summary>
         public static void IsRunningInit()
         {
-            isRunning = true;
-            lastResponse = "";
+            flowAnswer.Value = new Answer();
+            lastAnswer = flowAnswer.Value;
         }
 
         /// <summary>
@@ -36,7 +48,7 @@ namespace IXRAREX.Models
         /// </summary>
         public static async Task async_SQL_Query(string query)
         {
-            isRunning = true;
+            Answer answer = flowAnswer.Value ?? new Answer();
             try
             {
                 var form = new FormUrlEncodedContent(new Dictionary<string, string>
@@ -49,40 +61,48 @@ namespace IXRAREX.Models
                 });
                 string webPage = CommonFunc.GetConfig("conf_FOHB_SQL_InterfaceWebPage", "http://sqlhost.example/sql/sql_interface.php");
                 HttpResponseMessage response = await httpClient.PostAsync(webPage, form).ConfigureAwait(false);
-                lastResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                answer.Text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
             }
             catch (Exception e)
             {
-                lastResponse = "Status:ERROR " + e.Message;
+                answer.Text = "Status:ERROR " + e.Message;
                 Debug.WriteLine($"{DateTime.Now}: ...{e.Message} - async_SQL_Query");
             }
-            isRunning = false;
+            answer.IsRunning = false;
+            lastAnswer = answer;
         }
 
         /// <summary>
-        /// The answer of the last query once it has ended (at most about 15 s of waiting).
+        /// The answer of the caller's last query once it has ended (at most about 15 s of waiting).
         /// </summary>
         public static string WaitForRespopnse()
         {
+            Answer answer = CurrentAnswer;
             int counter = 0;
-            while (isRunning && counter++ < 1500)
+            while (answer.IsRunning && counter++ < 1500)
             {
                 Thread.Sleep(10);
             }
-            return lastResponse;
+            return answer.Text;
         }
 
         public static string LastResponse()
         {
-            return lastResponse;
+            return CurrentAnswer.Text;
         }
 
         /// <summary>
-        /// True when the answer of the query holds "Status:OK".
+        /// True when the answer of the query holds "Status:OK"; LastResponse() then gives it.
         /// </summary>
-        public static async Task<bool> Async_SQL_GetQueryAnswer(string query)
+        public static Task<bool> Async_SQL_GetQueryAnswer(string query)
         {
+            // in the caller's flow, so that its LastResponse() reads this answer
             IsRunningInit();
+            return AsyncAnswerIsOk(query);
+        }
+
+        static async Task<bool> AsyncAnswerIsOk(string query)
+        {
             await async_SQL_Query(query);
             return WaitForRespopnse().IndexOf("Status:OK") >= 0;
         }
