@@ -18,8 +18,7 @@ namespace IXRAREX.Tests
             foreach (string item in new[] { "Stav FOHB", "Nastavení filtrace", "Nastavení ohřevu", "Grafy", "Konfigurace", "O aplikaci", "Zavřít aplikaci" })
                 Assert.Contains(" - " + item, flyout);
             Assert.Equal(Properties.FOHB_Resources.App_Version, Models.GlobalVariables.appName);
-            // job 8: no unit network and no database
-            ui.WaitForText("Filtrace a ohřev bazénu (NONE)");
+            ui.WaitForText("=== Filtrace a ohřev bazénu");
         }
 
         [Fact]

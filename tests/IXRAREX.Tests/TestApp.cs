@@ -43,10 +43,17 @@ namespace IXRAREX.Tests
             return Restart();
         }
 
-        /// <summary>Closes the running app (its pages disappear) and starts it again on the same settings file.</summary>
-        public static TextUi Restart()
+        /// <summary>Closes the running app: its pages disappear and their timers stop.</summary>
+        public static void Stop()
         {
             if (host != null) Host.Loop.Run(() => { host.App.MainPage.SendDisappearing(); return 0; });
+            host = null;
+        }
+
+        /// <summary>Closes the running app and starts it again on the same settings file.</summary>
+        public static TextUi Restart()
+        {
+            Stop();
             sqlPage ??= global::SqlPage.Program.Serve(SqlPageUrl);
             host = Host.Start(SettingsFile);
             return new TextUi(host);
