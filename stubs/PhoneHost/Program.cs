@@ -93,6 +93,7 @@ namespace PhoneHost
                 case Grid grid:
                     foreach (var row in grid.Children.GroupBy(Grid.GetRow).OrderBy(r => r.Key))
                     {
+                        if (row.Count() == 1) { lines.AddRange(Lines(row.First())); continue; }
                         string line = string.Join("  ", row.OrderBy(Grid.GetColumn).SelectMany(Lines));
                         if (line != "") lines.Add(line);
                     }
@@ -203,13 +204,13 @@ namespace PhoneHost
                     default:
                         return "unknown command; " + Help;
                 }
+                System.Threading.Thread.Sleep(300);
+                return Render();
             }
             catch (Exception e)
             {
                 return "ERROR: " + (e.InnerException ?? e).Message;
             }
-            System.Threading.Thread.Sleep(300);
-            return Render();
         }
     }
 

@@ -27,7 +27,6 @@ namespace Syncfusion.SfChart.XForms
 
     public class SfChart : View
     {
-        ChartLegend legend;
         ChartAxis primaryAxis, secondaryAxis;
 
         public SfChart()
@@ -37,17 +36,18 @@ namespace Syncfusion.SfChart.XForms
             Series.CollectionChanged += (s, e) => { foreach (ChartSeries item in Series) Inherit(item); };
         }
 
-        public ChartLegend Legend { get => legend; set { legend = value; Inherit(value); } }
+        public ChartLegend Legend { get; set; }
         public ChartAxis PrimaryAxis { get => primaryAxis; set { primaryAxis = value; Inherit(value); } }
         public ChartAxis SecondaryAxis { get => secondaryAxis; set { secondaryAxis = value; Inherit(value); } }
         public ObservableCollection<ChartSeries> Series { get; set; }
         public ObservableCollection<ChartBehavior> ChartBehaviors { get; set; }
 
-        // The parts are not in the element tree, so the chart hands its binding context on.
+        // The parts are not in the element tree, so the chart hands its binding context on. The
+        // legend gets none: nothing is drawn, and its offset is read from Xamarin.Essentials'
+        // DeviceDisplay, which has no implementation off a phone.
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            Inherit(legend);
             Inherit(primaryAxis);
             Inherit(secondaryAxis);
             foreach (ChartSeries item in Series) Inherit(item);
