@@ -54,6 +54,9 @@ namespace IXRAREX.Tests
         public static TextUi Restart()
         {
             Stop();
+            // the pages' shared values start afresh, as in a new process
+            foreach (var field in typeof(Models.ConfigVariables).GetFields())
+                field.SetValue(null, field.FieldType == typeof(string) ? "" : (object)field.Name.StartsWith("refreshPage"));
             sqlPage ??= global::SqlPage.Program.Serve(SqlPageUrl);
             host = Host.Start(SettingsFile);
             return new TextUi(host);
