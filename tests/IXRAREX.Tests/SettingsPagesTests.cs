@@ -184,5 +184,28 @@ namespace IXRAREX.Tests
             Assert.Equal("20.0", TestApp.Unit.Heating["TEMP TRGC"]);
             Assert.Contains("<Ulož všechny změny> disabled", ui.Render());
         }
+
+        [Fact]
+        public void HeaterPageInHostingReadsConfigAndQueuesSaves()
+        {
+            TestApp.StopUnit();
+            TestApp.Sql("DELETE FROM fohb_config; DELETE FROM fohb_actions;");
+            TestApp.Sql("INSERT INTO fohb_config VALUES ('GET INFO #', '3.4.2026;05:06:07;26.5;10;22.0;10;31.0;10;29.0;10;8.5;10;40.0;10;0A10;0001'), " +
+                "('GET DATE #', '3.4.2026'), ('GET TIME #', '05:06:07'), ('GET MODE HEAT #', 'A'), ('GET TEMP MODE #', 'COOL'), ('GET TEMP TRGH #', '27.0'), " +
+                "('GET TEMP HYSH #', '1.0'), ('GET TEMP TRGC #', '23.0'), ('GET TEMP HYSC #', '1.5'), ('GET TEMP FROZ #', '3.0'), ('GET PUMP TIME #', '4'), ('GET VERS #', 'FOHB-02 2.0')");
+            var ui = TestApp.Start(TestApp.Hosting);
+            ui.WaitForText("(HOSTING)");
+            ui.Execute("open Nastavení ohřevu");
+            string page = ui.WaitForText("FOHB-02:  FOHB-02 2.0");
+            Assert.Contains("(o) Automatika", page);
+            Assert.Contains("(o) Chlazení bazénu", page);
+            Assert.Contains("TargetHeatTemp: 27.0", page);
+            Assert.Contains("HeatPumpOvertime: 4", page);
+            Assert.Contains("date 03.04.2026", page);
+
+            ui.Execute("type FOHB_Config_TargetHeatTemp 30.5");
+            ui.Execute("tap Uložit#5");
+            Assert.True(Host.WaitFor(() => TestApp.Sql("SELECT request_action FROM fohb_actions").Contains("RECORD;SET TEMP TRGH 30.5")));
+        }
     }
 }

@@ -77,7 +77,7 @@ namespace IXRAREX.Tests
 
         /// <summary>Runs SQL straight on MariaDB (test data and checks).</summary>
         public static string Sql(string query) =>
-            global::SqlPage.Program.Answer("127.0.0.1", "fohb", "fohb", "fohb", query).GetAwaiter().GetResult();
+            System.Threading.Tasks.Task.Run(() => global::SqlPage.Program.Answer("127.0.0.1", "fohb", "fohb", "fohb", query)).GetAwaiter().GetResult();
 
         /// <summary>Waits until the page shown holds the text; fails with the page otherwise.</summary>
         public static string WaitForText(this TextUi ui, string text, double seconds = 20)
