@@ -121,7 +121,7 @@ namespace IXRAREX.Tests
         }
 
         [Fact]
-        public void SaveLoadButtonsFollowTheNameAndUnknownItemsAreSkipped()
+        public void HeaterConfigurationIsSavedAndRestoredAndButtonsFollowTheName()
         {
             var ui = OpenLocal("Nastavení ohřevu");
             ui.WaitForText("FOHB-02:  FOHB-02 stand-in 1.0");
@@ -136,9 +136,15 @@ namespace IXRAREX.Tests
             Assert.Contains("<SMAZAT> disabled", page);
             page = ui.Execute("type confName Nová");
             Assert.Contains("<Uložit> default  [3] <Obnovit> disabled", page);
+            ui.Execute("tap Uložit");
+            ui.WaitForText("Nastavení Ohřevu");
+            Assert.Contains("RECORD;Nová;FOHB_HEAT", TestApp.Sql("SELECT conf_name, app_name FROM fohb_saved_head"));
+            Assert.Contains("RECORD;TEMP_TRGH;28.0", TestApp.Sql("SELECT item_name, item_value FROM fohb_saved_item"));
+
+            ui.Execute("tap 1");
+            ui.WaitForText("item: Zima");
             page = ui.Execute("type confName Zima");
             Assert.Contains("<Obnovit> default", page);
-
             ui.Execute("tap Obnovit");
             page = ui.WaitForText("TargetHeatTemp: 31.5");
             Assert.Contains("(o) Chlazení bazénu", page);
