@@ -25,11 +25,11 @@ namespace IXRAREX.Tests
         public void HistoryRowsOfTheLastThreeDaysBecomePointsWithoutRejectedReadings()
         {
             var ui = OpenGraphs();
-            string page = ui.WaitForText("series Voda v bazénu: visible #FF008500 2 points");
             // age 0 (heater out), age over 300 (pool air) and 150 °C (outside) are left out of their series only
+            string page = ui.WaitForText("series Venkovní teplota: visible #FFFF0000 1 points");
+            Assert.Contains("series Voda v bazénu: visible #FF008500 2 points", page);
             Assert.Contains("series Výstup ohřevu: visible #FFFF8031 1 points", page);
             Assert.Contains("series Vzduch nad bazénem: visible #FF0000FF 1 points", page);
-            Assert.Contains("series Venkovní teplota: visible #FFFF0000 1 points", page);
             Assert.Contains("; 10.0)", page.Line("Venkovní teplota"));
 
             page = ui.Execute("tab SQL");
