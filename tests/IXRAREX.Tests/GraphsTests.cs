@@ -66,18 +66,19 @@ namespace IXRAREX.Tests
         {
             var ui = OpenGraphs();
             ui.Execute("tab Volby zobrazení");
-            string page = ui.Execute("tap 8");
-            Assert.Contains("slider SliderGreen: 0.52", page);
+            ui.Execute("tap 8");
+            string page = ui.WaitForText("slider SliderGreen: 0.52");
             ui.Execute("set 1 1");
             ui.Execute("set 2 0.5");
             page = ui.Execute("set 3 0");
             Assert.Contains("(■ #FFFF7F00)", page);
-            page = ui.Execute("tap OK");
-            Assert.Contains("Teplota vody v bazénu  [8] <> #FFFF7F00", page);
+            ui.Execute("tap OK");
+            ui.WaitForText("Teplota vody v bazénu  [8] <> #FFFF7F00");
             Assert.Contains("series Voda v bazénu: visible #FFFF7F00", ui.Execute("tab Graf"));
 
             ui.Execute("tab Volby zobrazení");
             ui.Execute("tap 10");
+            ui.WaitForText("slider SliderRed");
             ui.Execute("set 1 1");
             page = ui.Execute("tap Strono");
             Assert.Contains("Teplota vzduchu v bazénu  [10] <> #FF0000FF", page);

@@ -63,7 +63,7 @@ namespace IXRAREX.Tests
             Host.WaitFor(() => TestApp.Unit.Modes["FLTR"] == "1");
             Assert.Equal("1", TestApp.Unit.Modes["FLTR"]);
             Assert.Equal("1.2.2027", TestApp.Unit.Now.ToString("d.M.yyyy"));
-            Assert.Contains("<Uložit> disabled", ui.Render().Line("Vypnuto"));
+            Assert.True(Host.WaitFor(() => ui.Render().Line("Vypnuto").Contains("<Uložit> disabled")));
         }
 
         [Fact]
@@ -188,7 +188,7 @@ namespace IXRAREX.Tests
             Assert.Equal("1.5", TestApp.Unit.Heating["TEMP HYSC"]);
             Assert.Equal("A", TestApp.Unit.Modes["HEAT"]);
             Assert.Equal("20.0", TestApp.Unit.Heating["TEMP TRGC"]);
-            Assert.Contains("<Ulož všechny změny> disabled", ui.Render());
+            ui.WaitForText("<Ulož všechny změny> disabled");
         }
 
         [Fact]
