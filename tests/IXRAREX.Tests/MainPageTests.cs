@@ -10,12 +10,6 @@ namespace IXRAREX.Tests
     {
         const string Idle = "#FFD3D3D3", On = "#FF90EE90", Off = "#FFFF0000", Auto = "#FFADD8E6", OnPrep = "#FF5F9D5F";
 
-        static Dictionary<string, string> With(Dictionary<string, string> settings, string key, string value)
-        {
-            var copy = new Dictionary<string, string>(settings) { [key] = value };
-            return copy;
-        }
-
         [Fact]
         public void LocalStatusIsReadAndRefreshedOnTheTimer()
         {
@@ -42,7 +36,7 @@ namespace IXRAREX.Tests
         public void LocalSwitchSetsTheUnitAndShowsItsNewState()
         {
             TestApp.StartUnit();
-            var ui = TestApp.Start(With(TestApp.Local, "conf_FOHB_MainPage_Refresh", "60"));
+            var ui = TestApp.Start(new Dictionary<string, string>(TestApp.Local) { ["conf_FOHB_MainPage_Refresh"] = "60" });
             ui.WaitForText($"[3] <AUTO> {Auto}");
             ui.Execute("tap OFF");
             ui.WaitForText($"Filtrace  [1] <ON> {Idle}  [2] <OFF> {Off}  [3] <AUTO> {Idle}");

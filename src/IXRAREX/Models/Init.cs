@@ -33,9 +33,7 @@ namespace IXRAREX.Models
             else
             {
                 // žádná známá síť ... zkusíme databázi na hostingu
-                SQL_Interface.IsRunningInit();
-                await SQL_Interface.async_SQL_Query("SELECT `conf_ItemName` FROM `fohb_config` LIMIT 1");
-                if (SQL_Interface.WaitForRespopnse().IndexOf("Status:OK") >= 0)
+                if (await SQL_Interface.Async_SQL_GetQueryAnswer("SELECT `conf_ItemName` FROM `fohb_config` LIMIT 1"))
                 {
                     GlobalVariables.appConnStatus = GlobalVariables.connStatus.HOSTING;
                 }
