@@ -216,9 +216,9 @@ namespace TCP_UDP
             // and wait for return info ... maybe not very neccessary
             try
             {
-                // Without a reply this waits until the receive times out or never ends, and
-                // commSending stays true all that time.
-                await receivetask;
+                // ReceiveAsync ignores the socket's 1 s timeout, so without a reply the wait ends
+                // after 1 s; the receive stays pending for the next reply.
+                await Task.WhenAny(receivetask, Task.Delay(1000));
             }
             catch (Exception e)
             {
@@ -227,8 +227,7 @@ namespace TCP_UDP
                 
             }
 
-            // Cleared only here; if anything above blocks, all later sends give up after their
-            // wait.
+            // Cleared only here, at most about 1 s after the send.
             commSending = false;
        }
 

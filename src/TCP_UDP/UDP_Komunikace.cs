@@ -93,6 +93,7 @@ namespace TCP_UDP
         public static void Close()
         {
             _MyUdpClient.Close();
+            _IsConnected = false;
 
             Console.WriteLine("Probehlo: KONEC Klienta");
         }
@@ -323,7 +324,10 @@ namespace TCP_UDP
             backCommIsRunning = true;
             backCommStatus = "START"; 
 
-            string StrEditTextLine = UDP_Send(UDP_Dotaz);
+            string StrEditTextLine;
+            // a send that fails (client not connected or closed) is answered as a missing reply
+            try { StrEditTextLine = UDP_Send(UDP_Dotaz); }
+            catch (Exception e) { Console.WriteLine("Odeslání dotazu skončilo chybou: " + e.Message); StrEditTextLine = "ERROR:Timeout"; }
 
             Console.WriteLine("Odpoved po odeslani dotazu :" + StrEditTextLine);
 

@@ -42,6 +42,16 @@ namespace IXRAREX.Tests
         }
 
         [Fact]
+        public void AnswerGivenAtOnceReplacesTheSamplePoints()
+        {
+            // a page address without http:// fails before anything is sent
+            var ui = TestApp.Start(new Dictionary<string, string> { ["conf_FOHB_SQL_InterfaceWebPage"] = "127.0.0.1/sql/" });
+            ui.Execute("open Grafy");
+            ui.WaitForText("series Venkovní teplota: visible #FFFF0000 0 points");
+            Assert.Contains("Status:ERROR", ui.Execute("tab SQL"));
+        }
+
+        [Fact]
         public void OptionsRebuildTheQueryAndTogglesAreRemembered()
         {
             var ui = OpenGraphs();

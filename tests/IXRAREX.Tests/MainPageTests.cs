@@ -44,6 +44,13 @@ namespace IXRAREX.Tests
             ui.Execute("tap ON#3");
             ui.WaitForText($"Sv.baz.  [7] <ON> {On}  [8] <OFF> {Idle}");
             Assert.Equal("1", TestApp.Unit.Modes["POOL"]);
+
+            // a command the unit does not answer does not hold back the next one
+            TestApp.StopUnit();
+            ui.Execute("tap ON#1");
+            TestApp.StartUnit();
+            ui.Execute("tap ON#2");
+            Assert.True(Host.WaitFor(() => TestApp.Unit.Modes["HEAT"] == "1"));
         }
 
         [Fact]

@@ -90,6 +90,31 @@ namespace IXRAREX.Tests
         }
 
         [Fact]
+        public void FilterPageWithAWrongUnitAddressShowsTheErrors()
+        {
+            var ui = TestApp.Start(new Dictionary<string, string>(LocalWithDatabase()) { ["conf_FOHB_IP"] = "192.168.77..1" });
+            ui.WaitForText("(LOCAL)");
+            ui.Execute("open Nastavení filtrace");
+            Assert.Contains("time 00:00", ui.WaitForText("IXRAREX:  ERROR:Timeout"));
+        }
+
+        [Fact]
+        public void FilterPageInHostingWithoutTheUnitsRecordsQueuesTheWholeSchedule()
+        {
+            TestApp.Sql("DELETE FROM fohb_config; DELETE FROM fohb_actions;");
+            TestApp.Sql("INSERT INTO fohb_config VALUES ('GET VERS #', 'FOHB-02 2.0')");
+            var ui = TestApp.Start(TestApp.Hosting);
+            ui.WaitForText("(HOSTING)");
+            ui.Execute("open Nastavení filtrace");
+            string page = ui.WaitForText("IXRAREX:  FOHB-02 2.0");
+            Assert.Contains("time 00:00", page);
+            ui.Execute("check " + Box(page, 0, 0));
+            ui.Execute("tap Uložit#4");
+            Assert.True(Host.WaitFor(() => TestApp.Sql("SELECT request_action FROM fohb_actions").Contains("RECORD;SET FSCH 23 000")));
+            Assert.Contains("RECORD;SET FSCH 00 001", TestApp.Sql("SELECT request_action FROM fohb_actions"));
+        }
+
+        [Fact]
         public void FilterConfigurationIsSavedRestoredAndDeleted()
         {
             var ui = OpenLocal("Nastavení filtrace");

@@ -64,7 +64,11 @@ namespace IXRAREX.Tests
             Assert.True(Host.WaitFor(() => Host.Alerts.Contains("ALERT: CHYBA: Špatný formát IP Adresy. [ROZUMÍM]"), 5));
 
             ui.Execute("type conf_FOHB_IP 192.168.77.1");
-            ui.Execute("type conf_FOHB_Port 1052");
+            ui.Execute("type conf_FOHB_Port 65536");
+            ui.Execute("tap Uložit konfiguraci");
+            Assert.True(Host.WaitFor(() => Host.Alerts.Contains("ALERT: CHYBA: Špatný formát čísla portu. [ROZUMÍM]"), 5));
+
+            ui.Execute("type conf_FOHB_Port 10000");
             ui.Execute("type conf_FOHB_MainPage_Refresh 5");
             ui.Execute("tap Uložit konfiguraci");
             Assert.True(Host.WaitFor(() => Host.Alerts.Contains("ALERT: ULOŽENO: Požadovaná konfigurace byla uložena. [ROZUMÍM]"), 5), string.Join("\n", Host.Alerts) + ui.Render());
@@ -72,7 +76,7 @@ namespace IXRAREX.Tests
             ui = TestApp.Restart();
             page = ui.Execute("open Konfigurace");
             Assert.Contains("entry conf_FOHB_IP: 192.168.77.1", page);
-            Assert.Contains("entry conf_FOHB_Port: 1052", page);
+            Assert.Contains("entry conf_FOHB_Port: 10000", page);
             Assert.Contains("entry conf_FOHB_MainPage_Refresh: 5", page);
         }
 

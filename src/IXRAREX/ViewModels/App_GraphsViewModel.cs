@@ -53,9 +53,6 @@ namespace IXRAREX.ViewModels
       // text reflects all four values.
       UpdateSQLString();
 
-      // This first call runs before TmpData is created below; the Clear on the collection only
-      // works if the awaited query has not completed by the time the constructor assigns TmpData.
-      ExecuteSQLCommand("");
       TmpData = new ObservableCollection<TmpRecord>()
       {
         new TmpRecord{ DT=new DateTime(2020,12,1,7,0,0), TempOutside=12.35F, TempAir=12.0F, TempHtrIn=-2.0F, TempHtrOut=2.30F, TempWater=66, TempChip=50} ,
@@ -66,6 +63,8 @@ namespace IXRAREX.ViewModels
         new TmpRecord{DT=new DateTime(2020,12,6,7,0,0), TempOutside=4.35F} ,
         new TmpRecord{DT=new DateTime(2020,12,7,7,0,0), TempOutside=7.35F},
         new TmpRecord{DT=new DateTime(2020,12,8,7,0,0), TempOutside=12.35F} };
+      // The first query runs once TmpData exists; its answer replaces these sample points.
+      ExecuteSQLCommand("");
     }
        
     /// <summary>

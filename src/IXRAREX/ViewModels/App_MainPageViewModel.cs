@@ -113,6 +113,8 @@ namespace IXRAREX.ViewModels
 		private readonly string _pageTitle;
 
 		public Timer myTimer;
+		// 1 while a timer tick runs
+		int timerTickRunning = 0;
 		
 		/// <summary>
 		/// Starts with placeholder texts and idle colours for every button, pending and status
@@ -596,16 +598,19 @@ namespace IXRAREX.ViewModels
 			catch (Exception e)
 			{
 				Debug.WriteLine($"{DateTime.Now}: ...{e.Message} - AsyncReadDeviceConfig on {DateTime.UtcNow}");
+				// a failed read still lets the timer ticks check the link and read again
+				IXRAREX.Models.GlobalVariables.appInitialized = true;
 			}
 		}
 
 		/// <summary>
 		/// Timer callback: only after the first read does it check the link and refresh; async
-		/// void, so exceptions past this point are not observed by the caller.
+		/// void, so exceptions past this point are not observed by the caller. A tick that comes
+		/// while the previous one still runs does nothing.
 		/// </summary>
 		private async void AsyncNastalCas(object state)
 		{
-			if (IXRAREX.Models.GlobalVariables.appInitialized)
+			if (IXRAREX.Models.GlobalVariables.appInitialized && Interlocked.Exchange(ref timerTickRunning, 1) == 0)
 			{
 				Console.WriteLine("Aktivovala se procedura nastal cas");
 				// IsConnected blocks this pool thread for up to about seven seconds while it sends
@@ -621,6 +626,7 @@ namespace IXRAREX.ViewModels
 					// we loose connection to device, or it has been reseted, need new initialization
 					BottomLine = "CHYBA Komunikace";
 				}
+				timerTickRunning = 0;
 			}
 		}
 	}

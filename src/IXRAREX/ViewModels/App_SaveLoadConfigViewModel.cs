@@ -20,6 +20,7 @@ namespace IXRAREX.ViewModels
     {
         string _entryName;
         string _confAppName;
+        Task initConfig;
 
         public ICommand SaveButtClicked { private set; get; }
         public ICommand LoadButtClicked { private set; get; }
@@ -42,8 +43,8 @@ namespace IXRAREX.ViewModels
             this.DeleteButtClicked = new Command(async () => await AsyncDeleteButtChanged());
 
             // The load is started without awaiting, so ListItems fills in some time after the
-            // constructor returns.
-            AsyncInitConfig();
+            // constructor returns; a save waits for it.
+            initConfig = AsyncInitConfig();
         }
 
 
@@ -114,13 +115,15 @@ namespace IXRAREX.ViewModels
 
         /// <summary>
         /// Save uses the name in EntryName. If a header with that name exists, its items are
-        /// deleted and rewritten under the same id. Otherwise a new header is inserted first.
-        /// Errors are shown but the save carries on.
+        /// deleted and rewritten under the same id. Otherwise a new header is inserted first; if
+        /// that fails, the error is shown and nothing more is saved. Other errors are shown but
+        /// the save carries on.
         /// </summary>
         public async Task AsyncSaveButtClicked()
         {
             string listIndex;
 
+            await initConfig;
             listIndex = GetListIndex();
             if (listIndex != "")
             {
@@ -141,6 +144,7 @@ namespace IXRAREX.ViewModels
                 if (!queryResult)
                 {
                     CommonFunc.ShowAlert("CHYBA SQL", "Došlo k chybě při vytváření nové hlavičky konfigurace.", "ROZUMÍM");
+                    return;
                 }
 
                 // The list must be reloaded before GetListIndex runs, because the new header id is

@@ -153,8 +153,9 @@ namespace IXRAREX.ViewModels
             // The setting is in seconds, e.g. the default "10" becomes 10000 ms. Convert.ToInt16
             // throws on text that is not a number in the Int16 range.
             ActiveTimeout = Convert.ToInt16(CommonFunc.GetConfig("conf_FOHB_MainPage_Refresh", "10")) * 1000;
-            // A due time of 0 fires the first tick at once, then once every period.
-            myTimer = new System.Threading.Timer(AsyncNastalCas, null, 0, ActiveTimeout);
+            // A due time of 0 fires the first tick at once, then once every period; each tick runs
+            // on the main thread, which owns the bound list of actions.
+            myTimer = new System.Threading.Timer(state => Device.BeginInvokeOnMainThread(() => AsyncNastalCas(state)), null, 0, ActiveTimeout);
 
             BottomLine = "TIMER WAS ACTIVATED";
 
@@ -176,17 +177,17 @@ namespace IXRAREX.ViewModels
 
 
         /// <summary>
-        /// Called by System.Threading.Timer on a pool thread. It rebuilds the prepared actions list
-        /// each tick, using the list position as ActionNo.
+        /// Called on the main thread for each tick of the System.Threading.Timer. It rebuilds the
+        /// prepared actions list once the query has answered, using the list position as ActionNo.
         /// </summary>
         private async void AsyncNastalCas(object state)
         {
             // Add prepared actions
             System.Console.WriteLine("Aktivovala se procedura 'Nastal cas' ve FilterViewModel");
 
-            ListOfActions.Clear();
             ObservableCollection<string> prepActions;
             prepActions = await SQL_Interface.ListOfPreparedActions();
+            ListOfActions.Clear();
 
             if (prepActions.Count > 0)
             {
@@ -265,14 +266,14 @@ namespace IXRAREX.ViewModels
                     origFsch = TextFsch99.Split(charSeparator);
                     modifFsch = TextFsch99Modif.Split(charSeparator);
 
-                    if (modifFsch.Length + origFsch.Length > 47)
+                    if (modifFsch.Length > 23)
                     {
-                        // Only entries 0 to 23 are compared, and each changed one is sent on its
-                        // own, e.g. hour 5 with value 80 gives "SET FSCH 05 080". Convert.ToByte
-                        // throws for values outside 0-255.
+                        // Only entries 0 to 23 are compared, and each changed one (or one the read
+                        // schedule lacks) is sent on its own, e.g. hour 5 with value 80 gives
+                        // "SET FSCH 05 080". Convert.ToByte throws for values outside 0-255.
                         for (i = 0; i < 24; i += 1) 
                         { 
-                            if (origFsch[i] != modifFsch[i])
+                            if (i >= origFsch.Length || origFsch[i] != modifFsch[i])
                             {
                                 cmdSend = string.Format("SET FSCH {0:00} {1:000}", i, Convert.ToByte(modifFsch[i]));
                                 await SendingCommands.AsyncFohbCommand(cmdSend);
@@ -354,7 +355,7 @@ namespace IXRAREX.ViewModels
                 else
                 {
                     DateTimeDate = new DateTime(2020, 1, 1);
-                    textTsTime = "??";
+                    textTsTime = "00:00:00";
                 }
                 // The time is parsed at fixed positions hh:mm:ss, e.g. "07:30:45" gives 7, 30, 45.
                 TsTime = new TimeSpan(
@@ -415,7 +416,9 @@ namespace IXRAREX.ViewModels
             await SendingCommands.SendCommand("GET TIME #", "");
             BottomLine = UDP_Komunikace.backCommStatus;
             textTsTime = UDP_Komunikace.backCommStatus;
-            // Like the host path, this expects the reply as hh:mm:ss at fixed positions.
+            // Like the host path, this expects the reply as hh:mm:ss at fixed positions; any other
+            // reply (e.g. "ERROR:Timeout") gives midnight, as a wrong date gives the default one.
+            if (textTsTime.Split(':').GetUpperBound(0) != 2) { textTsTime = "00:00:00"; }
             TsTime = new TimeSpan(
                     Convert.ToInt32(textTsTime.Substring(0, 2)),
                     Convert.ToInt32(textTsTime.Substring(3, 2)),

@@ -125,9 +125,9 @@ namespace IXRAREX.ViewModels
                 BottomLine = "Proběhla aktualizace";
             }
 
-            // timer pro seznam připravených akcí
+            // timer pro seznam připravených akcí; each tick runs on the main thread, which owns the list
             int activeTimeout = Convert.ToInt16(CommonFunc.GetConfig("conf_FOHB_MainPage_Refresh", "10")) * 1000;
-            myTimer = new System.Threading.Timer(AsyncNastalCas, null, 0, activeTimeout);
+            myTimer = new System.Threading.Timer(state => Device.BeginInvokeOnMainThread(() => AsyncNastalCas(state)), null, 0, activeTimeout);
             BottomLine = "TIMER WAS ACTIVATED";
         }
 
@@ -140,8 +140,8 @@ namespace IXRAREX.ViewModels
 
         private async void AsyncNastalCas(object state)
         {
-            ListOfActions.Clear();
             ObservableCollection<string> prepActions = await SQL_Interface.ListOfPreparedActions();
+            ListOfActions.Clear();
             for (int i = 0; i < prepActions.Count; i++)
             {
                 ListOfActions.Add(new ActionItem { ActionName = prepActions[i], ActionNo = i.ToString() });

@@ -27,8 +27,8 @@ namespace IXRAREX.Views
         void SaveClicked(object sender, EventArgs e)
         {
             bool ok1 = CommonFunc.CheckNumberInString(conf_FOHB_IP.Text, new char[] { '.' });
-            // Besides the shared check, the port text must be at most 4 characters long.
-            bool ok2 = CommonFunc.CheckNumberInString(conf_FOHB_Port.Text, new char[] { '0' }) && (conf_FOHB_Port.Text.Length < 5);
+            // Besides the shared check, the port must be a number up to 65535.
+            bool ok2 = CommonFunc.CheckNumberInString(conf_FOHB_Port.Text, new char[] { '0' }) && (conf_FOHB_Port.Text.Length < 6) && (Convert.ToInt32(conf_FOHB_Port.Text) < 65536);
             // Nothing is saved unless both checks pass, so a bad address or port leaves every
             // stored setting unchanged.
             if (ok1 && ok2)
