@@ -12,7 +12,7 @@ namespace IXRAREX.Views
     {
         public App_MainPageViewModel vm;
 
-        // prvky stránky, které přiřazuje InitializeComponent (App_MainPage.xaml.g.cs)
+        // prvky stránky, které přiřazuje InitializeComponent (App_MainPage.Layout.cs)
         Label DateTime;
         Button FLTRisON;
         Button FLTRisOFF;
