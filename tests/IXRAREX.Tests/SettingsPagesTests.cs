@@ -22,6 +22,8 @@ namespace IXRAREX.Tests
             TestApp.StartUnit();
             var ui = TestApp.Start(LocalWithDatabase());
             ui.WaitForText("(LOCAL)");
+            // the main page's first read has ended: the page's reads don't share the unit's query channel with it
+            Host.WaitFor(() => Models.GlobalVariables.appInitialized);
             ui.Execute("open " + page);
             return ui;
         }

@@ -57,6 +57,7 @@ namespace IXRAREX.Tests
             // the pages' shared values start afresh, as in a new process
             foreach (var field in typeof(Models.ConfigVariables).GetFields())
                 field.SetValue(null, field.FieldType == typeof(string) ? "" : (object)field.Name.StartsWith("refreshPage"));
+            Models.GlobalVariables.appInitialized = false;
             sqlPage ??= global::SqlPage.Program.Serve(SqlPageUrl);
             host = Host.Start(SettingsFile);
             return new TextUi(host);
