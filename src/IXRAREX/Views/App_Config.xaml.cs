@@ -26,12 +26,12 @@ namespace IXRAREX.Views
         }
         void SaveClicked(object sender, EventArgs e)
         {
-            bool ok1 = CommonFunc.CheckNumberInString(conf_FOHB_IP.Text, new char[] { '.' });
+            bool ipIsOk = CommonFunc.CheckNumberInString(conf_FOHB_IP.Text, new char[] { '.' });
             // Besides the shared check, the port must be a number up to 65535.
-            bool ok2 = CommonFunc.CheckNumberInString(conf_FOHB_Port.Text, new char[] { '0' }) && (conf_FOHB_Port.Text.Length < 6) && (Convert.ToInt32(conf_FOHB_Port.Text) < 65536);
+            bool portIsOk = CommonFunc.CheckNumberInString(conf_FOHB_Port.Text, new char[] { '0' }) && (conf_FOHB_Port.Text.Length < 6) && (Convert.ToInt32(conf_FOHB_Port.Text) < 65536);
             // Nothing is saved unless both checks pass, so a bad address or port leaves every
             // stored setting unchanged.
-            if (ok1 && ok2)
+            if (ipIsOk && portIsOk)
             {
                 CommonFunc.SetConfig("conf_FOHB_IP", conf_FOHB_IP.Text);
                 CommonFunc.SetConfig("conf_FOHB_Port", conf_FOHB_Port.Text);
@@ -46,8 +46,8 @@ namespace IXRAREX.Views
             else
             {
                 // Both alerts are raised when both checks fail.
-                if (!ok1) { DisplayAlert("CHYBA", "Špatný formát IP Adresy.", "ROZUMÍM"); }
-                if (!ok2) { DisplayAlert("CHYBA", "Špatný formát čísla portu.", "ROZUMÍM"); }
+                if (!ipIsOk) { DisplayAlert("CHYBA", "Špatný formát IP Adresy.", "ROZUMÍM"); }
+                if (!portIsOk) { DisplayAlert("CHYBA", "Špatný formát čísla portu.", "ROZUMÍM"); }
             }
         }
     }
