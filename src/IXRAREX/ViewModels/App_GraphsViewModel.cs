@@ -86,17 +86,17 @@ namespace IXRAREX.ViewModels
       set { } // pro zajisteni updatu v grafu     
     }
 
-    bool chartShowTemp1, chartShowTemp2, chartShowTemp3, chartShowTemp4, chartShowTemp5, chartShowTemp6;
+    bool chartShowOutTemp, chartShowPoolWaterTemp, chartShowPoolAirTemp, chartShowHeaterInTemp, chartShowHeaterOutTemp, chartShowChipTemp;
 
     /// <summary>
     /// ukazat v legende teplotu venku
     /// </summary>
     public bool ChartShowOutTemp
     {
-      get { return chartShowTemp1; }
+      get { return chartShowOutTemp; }
       set
       {
-        chartShowTemp1 = value;
+        chartShowOutTemp = value;
         CommonFunc.SetConfig("conf_Temp1", value ? "1" : "0");
         OnPropertyChanged(nameof(ChartShowOutTemp));
         // Every series toggle also raises a change for the legend position, so the chart re-reads
@@ -109,10 +109,10 @@ namespace IXRAREX.ViewModels
     /// </summary>
     public bool ChartShowPoolWaterTemp
     {
-      get { return chartShowTemp2; }
+      get { return chartShowPoolWaterTemp; }
       set
       {
-        chartShowTemp2 = value;
+        chartShowPoolWaterTemp = value;
         CommonFunc.SetConfig("conf_Temp2", value ? "1" : "0");
         OnPropertyChanged(nameof(ChartShowPoolWaterTemp));
         OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
@@ -123,10 +123,10 @@ namespace IXRAREX.ViewModels
     /// </summary>
     public bool ChartShowPoolAirTemp
     {
-      get { return chartShowTemp3; }
+      get { return chartShowPoolAirTemp; }
       set
       {
-        chartShowTemp3 = value;
+        chartShowPoolAirTemp = value;
         CommonFunc.SetConfig("conf_Temp3", value ? "1" : "0");
         OnPropertyChanged(nameof(ChartShowPoolAirTemp));
         OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
@@ -137,10 +137,10 @@ namespace IXRAREX.ViewModels
     /// </summary>
     public bool ChartShowHeaterInTemp
     {
-      get { return chartShowTemp4; }
+      get { return chartShowHeaterInTemp; }
       set 
       {
-        chartShowTemp4 = value;
+        chartShowHeaterInTemp = value;
         CommonFunc.SetConfig("conf_Temp4", value ? "1" : "0");
         OnPropertyChanged(nameof(ChartShowHeaterInTemp));
         OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
@@ -151,10 +151,10 @@ namespace IXRAREX.ViewModels
     /// </summary>
     public bool ChartShowHeaterOutTemp
     {
-      get { return chartShowTemp5; }
+      get { return chartShowHeaterOutTemp; }
       set
       {
-        chartShowTemp5 = value;
+        chartShowHeaterOutTemp = value;
         CommonFunc.SetConfig("conf_Temp5", value ? "1" : "0");
         OnPropertyChanged(nameof(ChartShowHeaterOutTemp));
         OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
@@ -165,10 +165,10 @@ namespace IXRAREX.ViewModels
     /// </summary>
     public bool ChartShowChipTemp
     {
-      get { return chartShowTemp6; }
+      get { return chartShowChipTemp; }
       set
       {
-        chartShowTemp6 = value;
+        chartShowChipTemp = value;
         CommonFunc.SetConfig("conf_Temp6", value ? "1" : "0");
         OnPropertyChanged(nameof(ChartShowChipTemp));
         OnPropertyChanged(nameof(ChartLegendHorizontalPosition));
