@@ -40,7 +40,7 @@ namespace IXRAREX.ViewModels
 
             this.SaveButtClicked = new Command(async () => await AsyncSaveButtClicked());
             this.LoadButtClicked = new Command(async () => await AsyncLoadButtClicked());
-            this.DeleteButtClicked = new Command(async () => await AsyncDeleteButtChanged());
+            this.DeleteButtClicked = new Command(async () => await AsyncDeleteButtClicked());
 
             // The load is started without awaiting, so ListItems fills in some time after the
             // constructor returns; a save waits for it.
@@ -349,7 +349,7 @@ namespace IXRAREX.ViewModels
         /// Items are deleted before their header, so no items are left pointing at a removed header
         /// id. An error in either step is shown and the next step still runs.
         /// </summary>
-        public async Task AsyncDeleteButtChanged()
+        public async Task AsyncDeleteButtClicked()
         {
             string listIndex = GetListIndex();
 
