@@ -30,7 +30,7 @@ namespace IXRAREX.Views {
 		}
 
 		private void ButtonOK_Clicked(object sender, EventArgs e) {
-			GlobalVariables.appColorPicker = (System.Drawing.Color)(Color)ColorTest.BackgroundColor;
+			GlobalVariables.appColorPicker = ColorTest.BackgroundColor;
 			GlobalVariables.colorOkPressed = true;
 			Shell.Current.Navigation.PopModalAsync();
 		}
