@@ -17,8 +17,7 @@ namespace IXRAREX
             InitializeComponent();
 
 
-            App_SaveLoadConfigViewModel thisBindingContext = new App_SaveLoadConfigViewModel();
-            BindingContext = thisBindingContext;
+            BindingContext = new App_SaveLoadConfigViewModel();
         }
 
         /// <summary>

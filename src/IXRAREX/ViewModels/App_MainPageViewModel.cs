@@ -547,8 +547,6 @@ namespace IXRAREX.ViewModels
 			try
 			{
 				BottomLine = "COMMAND: GET INFO";
-				// The val assignments in this method are never read afterwards.
-				string[] val = ("").Split(';');
 				switch (IXRAREX.Models.GlobalVariables.appConnStatus)
 				{
 					case IXRAREX.Models.GlobalVariables.connStatus.LOCAL:
@@ -571,11 +569,9 @@ namespace IXRAREX.ViewModels
 						break;
 					case IXRAREX.Models.GlobalVariables.connStatus.NONE:
 						// nothing to do
-						val = ("").Split(';');
 						break;
 					default:
 						// nothing to do
-						val = ("").Split(';');
 						break;
 				}
 
